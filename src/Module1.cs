@@ -44,7 +44,7 @@ internal partial class Module1
 	[FixedAddressValueType]
 	internal static int nestingDepth;
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void* _getFiberPtrId();
 
@@ -52,7 +52,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void _amsg_exit(int p0);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void __security_init_cookie();
 
@@ -1099,11 +1099,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The handler pointer is stored at +4 of the handler object.
+	/// The handler pointer is stored at +4 of the handler object, as a full pointer: the managed
+	/// callback does not live below 2 GiB.
 	/// </summary>
 	internal unsafe static void SetStepHandlerPtr(FiniteStateMachine.MyStepHandler* _this, void* _ptr)
 	{
-		*(int*)((byte*)_this + 4) = (int)_ptr;
+		*(void**)((byte*)_this + 4) = _ptr;
 	}
 
 	internal unsafe static void* FreeCommandTable(FiniteStateMachine.StateMachine* _this, uint flags)
@@ -1832,12 +1833,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Node layout: left at +0, parent at +4, right at +8, entry at +12, colour byte at +68 and nil
-	/// flag byte at +69. Every offset in the tree helpers depends on this layout.
+	/// Node layout: left at +0, parent at +8, right at +16 (links are full pointers), entry at +24,
+	/// colour byte at +80 and nil flag byte at +81. Every offset in the tree helpers depends on this
+	/// layout.
 	/// </summary>
 	internal unsafe static sbyte* IsNodeNil(std.TreeNodeHolder._Node* _Pnode)
 	{
-		sbyte* result = (sbyte*)((byte*)_Pnode + 69);
+		sbyte* result = (sbyte*)((byte*)_Pnode + 81);
 		return result;
 	}
 
@@ -1849,19 +1851,19 @@ internal partial class Module1
 
 	internal unsafe static std.TreeNodeHolder._Node** GetParentPtr(std.TreeNodeHolder._Node* _Pnode)
 	{
-		std.TreeNodeHolder._Node** result = (std.TreeNodeHolder._Node**)((byte*)_Pnode + 4);
+		std.TreeNodeHolder._Node** result = (std.TreeNodeHolder._Node**)((byte*)_Pnode + 8);
 		return result;
 	}
 
 	internal unsafe static std.TreeNodeHolder._Node** GetRightPtr(std.TreeNodeHolder._Node* _Pnode)
 	{
-		std.TreeNodeHolder._Node** result = (std.TreeNodeHolder._Node**)((byte*)_Pnode + 8);
+		std.TreeNodeHolder._Node** result = (std.TreeNodeHolder._Node**)((byte*)_Pnode + 16);
 		return result;
 	}
 
 	internal unsafe static std.TreeEntry* GetNodeValue(std.TreeNodeHolder._Node* _Pnode)
 	{
-		std.TreeEntry* result = (std.TreeEntry*)((byte*)_Pnode + 12);
+		std.TreeEntry* result = (std.TreeEntry*)((byte*)_Pnode + 24);
 		return result;
 	}
 
@@ -2246,7 +2248,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* GetNodeColor(std.TreeNodeHolder._Node* _Pnode)
 	{
-		sbyte* result = (sbyte*)((byte*)_Pnode + 68);
+		sbyte* result = (sbyte*)((byte*)_Pnode + 80);
 		return result;
 	}
 
@@ -2856,7 +2858,7 @@ internal partial class Module1
 	/// Elements are destroyed one at a time at a 28-byte stride. _Last must be reachable from
 	/// _First by that stride.
 	/// </summary>
-	internal unsafe static void DestroyStringRange(StepTag* _First, StepTag* _Last, HandleSlot* _Al, std._Nonscalar_ptr_iterator_tag tag)
+	internal unsafe static void DestroyStringRange(StepTag* _First, StepTag* _Last, HandleSlot* _Al, std._Nonscalar_ptr_iterator_tag tag = default)
 	{
 		while (_First != _Last)
 		{
@@ -2868,7 +2870,7 @@ internal partial class Module1
 	/// <summary>
 	/// The 40-byte stride must match the step size used in every count and offset above.
 	/// </summary>
-	internal unsafe static void DestroyStepRange(FiniteStateMachine.StateMachine.Step* _First, FiniteStateMachine.StateMachine.Step* _Last, LengthSlot* _Al, std._Nonscalar_ptr_iterator_tag tag)
+	internal unsafe static void DestroyStepRange(FiniteStateMachine.StateMachine.Step* _First, FiniteStateMachine.StateMachine.Step* _Last, LengthSlot* _Al, std._Nonscalar_ptr_iterator_tag tag = default)
 	{
 		while (_First != _Last)
 		{

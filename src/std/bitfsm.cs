@@ -19,7 +19,7 @@ namespace std {
 	internal struct ReferenceSlot {
 		[System.Runtime.CompilerServices.SpecialName]
 		public static unsafe void Assign(std.ReferenceSlot* e, std.ReferenceSlot* s) {
-			Module1.AssignReferenceSlot(e, s);
+			Module1.AssignReference(e, s);
 		}
 	}
 }
@@ -82,6 +82,24 @@ namespace FiniteStateMachine {
 		}
 
 		/// <summary>
+		/// Makes the native machine (256 entries: no steps, empty tags), the step handler that
+		/// calls onStep through managedStepHandlerDelegate, and the tag streamer, and hands both to
+		/// the machine.
+		/// </summary>
+		public unsafe BitStateMachine() {
+			this.nativeFsm = Module1.InitStateMachine((NativeFsm*)Module1.@new(14388u));
+			this.managedStepHandlerDelegate = new BitStateMachine.ManagedStepHandlerDelegate(this.onStep);
+			void* callback = System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(this.managedStepHandlerDelegate).ToPointer();
+			this.handler = Module1.InitMyStepHandler((MyStepHandler*)Module1.@new(12u), callback);
+			this.streamer = Module1.InitMyTagStreamer((MyTagStreamer*)Module1.@new(4u));
+			Module1.SetStepHandler(this.nativeFsm, (NativeFsm.StepHandler*)this.handler);
+			Module1.SetTagStreamer(this.nativeFsm, (NativeFsm.TagStreamer*)this.streamer);
+			this.statusColl = new System.Collections.Generic.Dictionary<string, int>();
+			this.commandColl = new System.Collections.Generic.Dictionary<string, int>();
+			this.commandBank = new System.Collections.Generic.Dictionary<int, string>();
+		}
+
+		/// <summary>
 		/// Order matters: the collections are emptied and dropped first, then the native machine's
 		/// command table is freed before the pointer is cleared, and the streamer and handler are
 		/// deleted last. Fields are nulled after each release, so only a second call could reach
@@ -121,6 +139,116 @@ namespace FiniteStateMachine {
 			Module1.ResetConfig(this.nativeFsm);
 		}
 
+		/// <summary>
+		/// Reads the status, command and settings files (lines of key = value, '#' starts a
+		/// comment) into the process's Config, each replacing what its ConfigFile held, then takes
+		/// the statuses and commands whose value is an index 0..255 and the settings start and end.
+		/// False, changing nothing, when a file cannot be read.
+		/// </summary>
+		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+		public unsafe bool loadConfig(string statusFile, string commandFile, string settingsFile) {
+			string[][] lines = new string[3][];
+			try {
+				lines[0] = System.IO.File.ReadAllLines(statusFile);
+				lines[1] = System.IO.File.ReadAllLines(commandFile);
+				lines[2] = System.IO.File.ReadAllLines(settingsFile);
+			} catch (System.Exception e) when (e is System.IO.IOException || e is System.UnauthorizedAccessException) {
+				return false;
+			}
+			FiniteStateMachine.Config* config = Module1.GetProcessConfig();
+			FiniteStateMachine.ConfigFile*[] files = { Module1.GetFirstConfigFile(config), Module1.GetSecondConfigFile(config), Module1.GetThirdConfigFile(config) };
+			for (int i = 0; i < 3; i++) {
+				Module1.ClearTree((std.KeyTree*)((byte*)files[i] + 4));
+				foreach (string line in lines[i]) {
+					StepTag* tag = BitStateMachine.newTag(line);
+					Module1.ReadConfigLine(files[i], tag);
+					Module1.DestroyStringWithFree(tag, 1u);
+				}
+			}
+			this.statusColl.Clear();
+			this.commandColl.Clear();
+			this.commandBank.Clear();
+			std.KeyTree.iterator entry;
+			std.KeyTree.iterator end;
+			for (int i = 0; i < 2; i++) {
+				Module1.GetConfigEndIterator(files[i], &end);
+				for (Module1.GetConfigBeginIterator(files[i], &entry); Module1.ConstIteratorNotEquals((std.KeyTree.const_iterator*)&entry, (std.KeyTree.const_iterator*)&end); Module1.IncrementIterator(&entry)) {
+					StepTag* key = (StepTag*)Module1.GetIteratorValue(&entry);
+					int index = Module1.ReadIndex((StepTag*)((byte*)key + 28));
+					if (index < 0) {
+						continue;
+					}
+					string name = new string((sbyte*)Module1.afu(key));
+					if (i == 0) {
+						Module1.SetTagAt(this.nativeFsm, index, key);
+						this.statusColl[name] = index;
+					} else {
+						this.commandColl[name] = index;
+						this.commandBank[index] = name;
+					}
+				}
+			}
+			StepTag* setting = BitStateMachine.newTag("start");
+			StepTag* value = Module1.FindTreeValue((std.KeyTree*)((byte*)files[2] + 4), setting);
+			if (value != null) {
+				Module1.SetStatusFromObj(this.nativeFsm, value);
+			}
+			Module1.DestroyStringWithFree(setting, 1u);
+			setting = BitStateMachine.newTag("end");
+			value = Module1.FindTreeValue((std.KeyTree*)((byte*)files[2] + 4), setting);
+			if (value != null) {
+				Module1.SetCommandFromObj(this.nativeFsm, value);
+			}
+			Module1.DestroyStringWithFree(setting, 1u);
+			return true;
+		}
+
+		/// <summary>
+		/// Adds to status a step to next, taken on the given commands (exact: on exactly those).
+		/// False, adding nothing, when a status or a command is unknown.
+		/// </summary>
+		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+		public unsafe bool addStep(string status, string[] commands, string next, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool exact) {
+			NativeFsm.CommandParams* parameters = Module1.InitCommandParams((NativeFsm.CommandParams*)Module1.@new(24u));
+			Module1.ResetCommandParams(parameters);
+			foreach (string command in commands) {
+				StepTag* tag = BitStateMachine.newTag(command);
+				Module1.SetCommandData(parameters, tag);
+				Module1.DestroyStringWithFree(tag, 1u);
+			}
+			StepTag* source = BitStateMachine.newTag(status);
+			StepTag* target = BitStateMachine.newTag(next);
+			bool added = Module1.AddStep(this.nativeFsm, source, parameters, target, exact);
+			Module1.DestroyStringWithFree(source, 1u);
+			Module1.DestroyStringWithFree(target, 1u);
+			Module1.DestroyCommandParams(parameters);
+			Module1.@delete(parameters);
+			return added;
+		}
+
+		/// <summary>
+		/// Gives the machine a command; true when it moved, and then Stepped is raised.
+		/// </summary>
+		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+		public unsafe bool step(string command, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool exact) {
+			StepTag* tag = BitStateMachine.newTag(command);
+			bool moved = Module1.FindCommandIndex(this.nativeFsm, tag, exact);
+			Module1.DestroyStringWithFree(tag, 1u);
+			return moved;
+		}
+
+		/// <summary>
+		/// A native tag, allocated with @new, holding text as UTF-8; freed with DestroyStringWithFree.
+		/// </summary>
+		private static unsafe StepTag* newTag(string text) {
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text + "\0");
+			StepTag* tag = (StepTag*)Module1.@new(28u);
+			fixed (byte* chars = bytes) {
+				Module1.afs(tag, (sbyte*)chars);
+			}
+			return tag;
+		}
+
 		[return: System.Runtime.InteropServices.MarshalAs(
 			System.Runtime.InteropServices.UnmanagedType.U1)]
 		public unsafe bool terminated() {
@@ -137,7 +265,7 @@ namespace FiniteStateMachine {
 		public unsafe string getStatusTag(int _index) {
 			// The native tag text is copied into a new managed string, so the result stays valid
 			// after the native machine is reset or freed.
-			return new string((sbyte*)Module1.GetTagText(Module1.GetStatusTag(this.nativeFsm, _index)));
+			return new string((sbyte*)Module1.afu(Module1.GetStatusTag(this.nativeFsm, _index)));
 		}
 
 		public unsafe int getCommandCount(int _index) {
@@ -166,8 +294,8 @@ namespace FiniteStateMachine {
 				args = new BitStateMachine.StepEventArgs();
 				// The tag text is copied into a managed string here, so handlers may keep
 				// sourceTag and targetTag after the native tags change or are freed.
-				args.sourceTag = new string((sbyte*)Module1.GetTagText(_srcTag));
-				args.targetTag = new string((sbyte*)Module1.GetTagText(_tgtTag));
+				args.sourceTag = new string((sbyte*)Module1.afu(_srcTag));
+				args.targetTag = new string((sbyte*)Module1.afu(_tgtTag));
 				this.OnStepped(this, args);
 			}
 		}
