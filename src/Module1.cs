@@ -2747,7 +2747,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyNodeValue(std.TreeNodeHolder._Node* _this)
 	{
-		DestroyTreeEntry((std.TreeEntry*)((byte*)_this + 12));
+		DestroyTreeEntry((std.TreeEntry*)((byte*)_this + 24));
 	}
 
 	/// <summary>
