@@ -126,14 +126,15 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void InsertTreeEntry(std.KeyTree* _this, StepTag* _Key, StepTag* _Val)
 	{
-		std.TreeNodeHolder._Node* head = (std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 24);
-		std.TreeNodeHolder._Node* node = FindKeyNode(_this, _Key);
-		if (node != head && !IsKeyLess((std.KeyLess*)((byte*)_this + 8), _Key, GetNodeKey(node)))
+		StepTag* value = FindTreeValue(_this, _Key);
+		if (value != null)
 		{
-			agg((StepTag*)((byte*)GetNodeValue(node) + 28), _Val);
+			agg(value, _Val);
 			return;
 		}
+		std.TreeNodeHolder._Node* head = (std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 24);
 		std.TreeNodeHolder._Node* parent = head;
+		std.TreeNodeHolder._Node* node;
 		bool addLeft = true;
 		for (node = *GetRootPtr(_this); *IsNodeNil(node) == 0; node = addLeft ? *GetLeftPtr(node) : *GetRightPtr(node))
 		{
