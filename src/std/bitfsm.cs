@@ -188,19 +188,25 @@ namespace FiniteStateMachine {
 					}
 				}
 			}
-			StepTag* setting = BitStateMachine.newTag("start");
-			StepTag* value = Module1.FindTreeValue((std.KeyTree*)((byte*)files[2] + 4), setting);
-			if (value != null) {
-				Module1.SetStatusFromObj(this.nativeFsm, value);
+			StepTag* start = BitStateMachine.findSetting(files[2], "start");
+			if (start != null) {
+				Module1.SetStatusFromObj(this.nativeFsm, start);
 			}
-			Module1.DestroyStringWithFree(setting, 1u);
-			setting = BitStateMachine.newTag("end");
-			value = Module1.FindTreeValue((std.KeyTree*)((byte*)files[2] + 4), setting);
-			if (value != null) {
-				Module1.SetCommandFromObj(this.nativeFsm, value);
+			StepTag* last = BitStateMachine.findSetting(files[2], "end");
+			if (last != null) {
+				Module1.SetCommandFromObj(this.nativeFsm, last);
 			}
-			Module1.DestroyStringWithFree(setting, 1u);
 			return true;
+		}
+
+		/// <summary>
+		/// The value of setting name in the settings ConfigFile, or null when it has none.
+		/// </summary>
+		private static unsafe StepTag* findSetting(FiniteStateMachine.ConfigFile* settings, string name) {
+			StepTag* key = BitStateMachine.newTag(name);
+			StepTag* value = Module1.FindTreeValue((std.KeyTree*)((byte*)settings + 4), key);
+			Module1.DestroyStringWithFree(key, 1u);
+			return value;
 		}
 
 		/// <summary>
