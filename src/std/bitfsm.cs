@@ -102,13 +102,13 @@ namespace FiniteStateMachine {
 		/// <summary>
 		/// Order matters: the collections are emptied and dropped first, then the native machine's
 		/// command table is freed before the pointer is cleared, and the streamer and handler are
-		/// deleted last. Fields are nulled after each release, so only a second call could reach
-		/// the native frees again on null pointers.
+		/// deleted last. Fields are nulled after each release, so a second call skips the
+		/// collections and hands only null pointers to the native frees, which ignore them.
 		/// </summary>
 		private unsafe void ReleaseResources() {
-			this.statusColl.Clear();
-			this.commandColl.Clear();
-			this.commandBank.Clear();
+			this.statusColl?.Clear();
+			this.commandColl?.Clear();
+			this.commandBank?.Clear();
 			this.statusColl = null;
 			this.commandColl = null;
 			this.commandBank = null;
@@ -302,7 +302,7 @@ namespace FiniteStateMachine {
 				// sourceTag and targetTag after the native tags change or are freed.
 				args.sourceTag = new string((sbyte*)Module1.afu(_srcTag));
 				args.targetTag = new string((sbyte*)Module1.afu(_tgtTag));
-				this.OnStepped(this, args);
+				this.raise_Stepped(this, args);
 			}
 		}
 

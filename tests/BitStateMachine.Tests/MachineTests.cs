@@ -17,6 +17,7 @@ public class MachineTests
         Assert.True(machine.terminated());
         machine.Dispose();
         Assert.Throws<NullReferenceException>(() => machine.StatusColl);
+        machine.Dispose();
     }
 
     [Fact]
