@@ -85,7 +85,7 @@ internal partial class Module1
 
 	internal unsafe static void CheckStatusIndex(FiniteStateMachine.StateMachine* _this, int _index)
 	{
-		if (_index < 0 || _index >= GetMaxCommandCount(_this))
+		if (_index < 0 || _index >= GetMaxStatusCount(_this))
 		{
 			throw new ArgumentOutOfRangeException("_index", _index, "A status index is 0 to 255.");
 		}
@@ -176,7 +176,7 @@ internal partial class Module1
 	/// handler. False, changing nothing, for an unknown command or when no status is current.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SelectCommandIndex(FiniteStateMachine.StateMachine* _this, int _index, [MarshalAs(UnmanagedType.U1)] bool _exact)
+	internal unsafe static bool StepOnCommandIndex(FiniteStateMachine.StateMachine* _this, int _index, [MarshalAs(UnmanagedType.U1)] bool _exact)
 	{
 		int source = *(int*)((byte*)_this + 32);
 		if (_index < 0 || (uint)_index >= 256u || source < 0)

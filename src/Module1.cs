@@ -1107,7 +1107,7 @@ internal partial class Module1
 		*(void**)((byte*)_this + 4) = _ptr;
 	}
 
-	internal unsafe static void* FreeCommandTable(FiniteStateMachine.StateMachine* _this, uint flags)
+	internal unsafe static void* DestroyStateMachineWithFree(FiniteStateMachine.StateMachine* _this, uint flags)
 	{
 		DestroyStateMachine(_this);
 		if ((flags & 1) != 0)
@@ -1130,8 +1130,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Clears the state bitset and sets both the status index (+32) and the command index (+14372)
-	/// to -1. With both at -1, IsCurrentIndexEqual returns true before anything has been selected.
+	/// Clears the state bitset and sets both the status index (+32) and the end status index
+	/// (+14372) to -1. With both at -1, IsEndStatusCurrent returns true before anything has been
+	/// selected.
 	/// </summary>
 	internal unsafe static void ResetConfig(FiniteStateMachine.StateMachine* _this)
 	{
@@ -1162,10 +1163,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetCommandFromObj(FiniteStateMachine.StateMachine* _this, StepTag* _obj)
+	internal unsafe static bool SetEndStatusFromObj(FiniteStateMachine.StateMachine* _this, StepTag* _obj)
 	{
 		int index = FindStatusIndex((FiniteStateMachine.ObjToStatus*)((byte*)_this + 14376), _obj);
-		return SetCurrentCommandIndex(_this, index);
+		return SetEndStatusIndex(_this, index);
 	}
 
 	/// <summary>
@@ -1203,14 +1204,14 @@ internal partial class Module1
 	/// SetStatusFromObj.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FindCommandIndex(FiniteStateMachine.StateMachine* _this, StepTag* _obj, [MarshalAs(UnmanagedType.U1)] bool _exact)
+	internal unsafe static bool StepOnCommand(FiniteStateMachine.StateMachine* _this, StepTag* _obj, [MarshalAs(UnmanagedType.U1)] bool _exact)
 	{
 		int index = FindCommandIndexOf((FiniteStateMachine.ObjToCommand*)((byte*)_this + 14377), _obj);
-		return SelectCommandIndex(_this, index, _exact);
+		return StepOnCommandIndex(_this, index, _exact);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsCurrentIndexEqual(FiniteStateMachine.StateMachine* _this)
+	internal unsafe static bool IsEndStatusCurrent(FiniteStateMachine.StateMachine* _this)
 	{
 		int num;
 		if (*(int*)((byte*)_this + 32) == *(int*)((byte*)_this + 14372))
@@ -1225,7 +1226,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static int GetMaxCommandCount(FiniteStateMachine.StateMachine* _this)
+	internal unsafe static int GetMaxStatusCount(FiniteStateMachine.StateMachine* _this)
 	{
 		int result = 256;
 		return result;
@@ -1408,10 +1409,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The same 0 to 255 range rule applies to the command index at +14372.
+	/// The same 0 to 255 range rule applies to the end status index at +14372.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetCurrentCommandIndex(FiniteStateMachine.StateMachine* _this, int _index)
+	internal unsafe static bool SetEndStatusIndex(FiniteStateMachine.StateMachine* _this, int _index)
 	{
 		if (_index < 0 || (uint)_index >= 256u)
 		{
@@ -1430,8 +1431,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// A step is valid when its command index is between 0 and 255 and the step number is below
-	/// that command's step list count. The list sits at offset 4 of the command's 56-byte entry.
+	/// A step is valid when its status index is between 0 and 255 and the step number is below
+	/// that status's step list count. The list sits at offset 4 of the status's 56-byte entry.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsValidStepIndex(FiniteStateMachine.StateMachine* _this, int _index, int _step)

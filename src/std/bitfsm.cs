@@ -118,7 +118,7 @@ namespace FiniteStateMachine {
 				// Freeing is skipped when the native pointer is already null, so a machine that
 				// was never created or was already released passes no null pointer to the native
 				// free.
-				freed = Module1.FreeCommandTable(fsm, 1u);
+				freed = Module1.DestroyStateMachineWithFree(fsm, 1u);
 			} else {
 				freed = null;
 			}
@@ -194,7 +194,7 @@ namespace FiniteStateMachine {
 			}
 			StepTag* last = BitStateMachine.findSetting(files[2], "end");
 			if (last != null) {
-				Module1.SetCommandFromObj(this.nativeFsm, last);
+				Module1.SetEndStatusFromObj(this.nativeFsm, last);
 			}
 			return true;
 		}
@@ -238,7 +238,7 @@ namespace FiniteStateMachine {
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public unsafe bool step(string command, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool exact) {
 			StepTag* tag = BitStateMachine.newTag(command);
-			bool moved = Module1.FindCommandIndex(this.nativeFsm, tag, exact);
+			bool moved = Module1.StepOnCommand(this.nativeFsm, tag, exact);
 			Module1.DestroyStringWithFree(tag, 1u);
 			return moved;
 		}
@@ -259,13 +259,13 @@ namespace FiniteStateMachine {
 			System.Runtime.InteropServices.UnmanagedType.U1)]
 		public unsafe bool terminated() {
 			// U1 marshalling returns the native result as a one-byte boolean.
-			return Module1.IsCurrentIndexEqual(this.nativeFsm);
+			return Module1.IsEndStatusCurrent(this.nativeFsm);
 		}
 
 		public unsafe int getStatusCount() {
-			// The status count is taken from the native machine's maximum command count, so it
+			// The status count is taken from the native machine's maximum status count, so it
 			// reflects the native table rather than statusColl.
-			return Module1.GetMaxCommandCount(this.nativeFsm);
+			return Module1.GetMaxStatusCount(this.nativeFsm);
 		}
 
 		public unsafe string getStatusTag(int _index) {
