@@ -45,7 +45,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyVectorValue(std.VectorValue* _this)
 	{
-		DestroyFuBase((std.ContainerBase*)_this);
+		DestroyVectorAux((std.ContainerBase*)_this);
 	}
 
 	internal unsafe static std._Aux_cont* AllocateAuxConts(uint _Count, int _Hint)
@@ -63,7 +63,7 @@ internal partial class Module1
 		return (FiniteStateMachine.StateMachine.Step*)@new(_Count * 40u);
 	}
 
-	internal unsafe static StepTag* AllocateStrings(uint _Count, int _Hint)
+	internal unsafe static StepTag* AllocateStringBlock(uint _Count, int _Hint)
 	{
 		return (StepTag*)@new(_Count * 28u);
 	}
@@ -260,7 +260,7 @@ internal partial class Module1
 		{
 			uint count = GetVectorCount(_this);
 			uint capacity = count == 0 ? 1u : count * 2u;
-			StepTag* block = AllocateAc((HandleSlot*)((byte*)_this + 8), capacity);
+			StepTag* block = AllocateStrings((HandleSlot*)((byte*)_this + 8), capacity);
 			StepTag* end = MoveStringRange(_this, (StepTag*)*(int*)((byte*)_this + 12), (StepTag*)*(int*)((byte*)_this + 16), block);
 			ClearVector(_this);
 			*(int*)((byte*)_this + 12) = (int)block;
@@ -379,7 +379,7 @@ internal partial class Module1
 
 	internal unsafe static FiniteStateMachine.StateMachine.Step* CopyStepIterRange(std.StepVectorIterator _First, std.StepVectorIterator _Last, FiniteStateMachine.StateMachine.Step* _Dest, LengthSlot* _Al)
 	{
-		return UninitCopySteps(GetStepFromCqIter(&_First), GetStepFromCqIter(&_Last), _Dest, _Al);
+		return UninitCopySteps(GetUncheckedStep(&_First), GetUncheckedStep(&_Last), _Dest, _Al);
 	}
 
 	internal unsafe static FiniteStateMachine.StateMachine.Step* MoveStepsTo(FiniteStateMachine.StateMachine.Step* _First, FiniteStateMachine.StateMachine.Step* _Last, FiniteStateMachine.StateMachine.Step* _Dest, LengthSlot* _Al)

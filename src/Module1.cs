@@ -1653,8 +1653,8 @@ internal partial class Module1
 
 	/// <summary>
 	/// Reserves exactly _Capacity strings. Zero reserves nothing and returns false, leaving begin,
-	/// end and capacity all null. A count above GetCapacity throws a length error before anything
-	/// is allocated. On success end equals begin, and capacity is begin + _Capacity * 28.
+	/// end and capacity all null. A count above GetStringVectorMaxSize throws a length error before
+	/// anything is allocated. On success end equals begin, and capacity is begin + _Capacity * 28.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool InitVector(std.StringVector* _this, uint _Capacity)
@@ -1669,13 +1669,13 @@ internal partial class Module1
 		}
 		else
 		{
-			if (GetCapacity(_this) < _Capacity)
+			if (GetStringVectorMaxSize(_this) < _Capacity)
 			{
 				ThrowLengthError();
 			}
 			else
 			{
-				*(int*)((byte*)_this + 12) = (int)AllocateAc((HandleSlot*)((byte*)_this + 8), _Capacity);
+				*(int*)((byte*)_this + 12) = (int)AllocateStrings((HandleSlot*)((byte*)_this + 8), _Capacity);
 				*(int*)((byte*)_this + 16) = *(int*)((byte*)_this + 12);
 				*(int*)((byte*)_this + 20) = *(int*)((byte*)_this + 12) + (int)_Capacity * 28;
 			}
@@ -1694,7 +1694,7 @@ internal partial class Module1
 		if (*(int*)((byte*)_this + 12) != 0)
 		{
 			DeallocateRange(_this, (StepTag*)*(int*)((byte*)_this + 12), (StepTag*)*(int*)((byte*)_this + 16));
-			DeallocateAc((HandleSlot*)((byte*)_this + 8), (StepTag*)*(int*)((byte*)_this + 12), (uint)((*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 28));
+			DeallocateStrings((HandleSlot*)((byte*)_this + 8), (StepTag*)*(int*)((byte*)_this + 12), (uint)((*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 28));
 		}
 		*(int*)((byte*)_this + 12) = 0;
 		*(int*)((byte*)_this + 16) = 0;
@@ -1746,7 +1746,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void DestroyFuBase(std.ContainerBase* _this)
+	internal unsafe static void DestroyVectorAux(std.ContainerBase* _this)
 	{
 		DestroyAuxBase((std.ContainerAuxBase*)_this);
 	}
@@ -1775,7 +1775,7 @@ internal partial class Module1
 	/// This count is taken from the capacity pointer at +20, not from end. A null begin gives 0
 	/// instead of dividing a null difference.
 	/// </summary>
-	internal unsafe static uint GetVectorSize(std.StepVector* _this)
+	internal unsafe static uint GetStepVectorCapacity(std.StepVector* _this)
 	{
 		int num;
 		if (*(int*)((byte*)_this + 12) == 0)
@@ -1934,14 +1934,14 @@ internal partial class Module1
 		DestroyNodePtrAt(_Ptr);
 	}
 
-	internal unsafe static void DeallocateAc(HandleSlot* _this, StepTag* _Ptr, uint count)
+	internal unsafe static void DeallocateStrings(HandleSlot* _this, StepTag* _Ptr, uint count)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static StepTag* AllocateAc(HandleSlot* _this, uint _Count)
+	internal unsafe static StepTag* AllocateStrings(HandleSlot* _this, uint _Count)
 	{
-		StepTag* result = AllocateStrings(_Count, 0);
+		StepTag* result = AllocateStringBlock(_Count, 0);
 		return result;
 	}
 
@@ -2034,7 +2034,7 @@ internal partial class Module1
 	/// <summary>
 	/// Counted from the capacity pointer at +20. A null begin gives 0.
 	/// </summary>
-	internal unsafe static uint GetCount(std.StringVector* _this)
+	internal unsafe static uint GetStringVectorCapacity(std.StringVector* _this)
 	{
 		int num;
 		if (*(int*)((byte*)_this + 12) == 0)
@@ -2070,9 +2070,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetCapacity(std.StringVector* _this)
+	internal unsafe static uint GetStringVectorMaxSize(std.StringVector* _this)
 	{
-		uint result = GetMaxNodes((HandleSlot*)((byte*)_this + 8));
+		uint result = GetMaxStrings((HandleSlot*)((byte*)_this + 8));
 		return result;
 	}
 
@@ -2084,7 +2084,7 @@ internal partial class Module1
 	/// <summary>
 	/// This returns the slot after the last filled one. Filling 3 strings from p returns p + 84.
 	/// </summary>
-	internal unsafe static StepTag* UninitFillAc(std.StringVector* _this, StepTag* _Ptr, uint _Count, StepTag* _Val)
+	internal unsafe static StepTag* FillStringVectorRange(std.StringVector* _this, StepTag* _Ptr, uint _Count, StepTag* _Val)
 	{
 		UninitFillStrings(_Ptr, _Count, _Val, (HandleSlot*)((byte*)_this + 8));
 		StepTag* result = (StepTag*)((byte*)_Ptr + (int)(_Count * 28u));
@@ -2130,13 +2130,13 @@ internal partial class Module1
 
 	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepFromIter(std.StepIterator* _this)
 	{
-		FiniteStateMachine.StateMachine.Step* result = GetStepFromCq((std.StepVectorIterator*)_this);
+		FiniteStateMachine.StateMachine.Step* result = DereferenceStepIter((std.StepVectorIterator*)_this);
 		return result;
 	}
 
 	internal unsafe static std.StepIterator* IncrementStepIter(std.StepIterator* _this)
 	{
-		IncrementStepCq((std.StepVectorIterator*)_this);
+		IncrementStepVectorIter((std.StepVectorIterator*)_this);
 		std.StepIterator* result = _this;
 		return result;
 	}
@@ -2205,7 +2205,7 @@ internal partial class Module1
 		}
 		else
 		{
-			if (GetStepVectorCapacity(_this) < _Capacity)
+			if (GetStepVectorMaxSize(_this) < _Capacity)
 			{
 				ThrowStepLengthError();
 			}
@@ -2255,7 +2255,7 @@ internal partial class Module1
 
 	internal unsafe static uint GetTreeMaxSize(std.KeyTree* _this)
 	{
-		uint result = GetMaxSteps((IndexSlot*)((byte*)_this + 20));
+		uint result = GetMaxEntries((IndexSlot*)((byte*)_this + 20));
 		return result;
 	}
 
@@ -2338,7 +2338,7 @@ internal partial class Module1
 		*GetParentPtr(_Wherenode) = ptr;
 	}
 
-	internal unsafe static uint GetMaxNodes(HandleSlot* _this)
+	internal unsafe static uint GetMaxStrings(HandleSlot* _this)
 	{
 		uint num = 153391689u;
 		uint result;
@@ -2428,7 +2428,7 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepFromCq(std.StepVectorIterator* _this)
+	internal unsafe static FiniteStateMachine.StateMachine.Step* DereferenceStepIter(std.StepVectorIterator* _this)
 	{
 		if (!IteratorBaseIsValid((std._Iterator_base_aux*)_this))
 		{
@@ -2442,7 +2442,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.StepVectorIterator* IncrementStepCq(std.StepVectorIterator* _this)
+	internal unsafe static std.StepVectorIterator* IncrementStepVectorIter(std.StepVectorIterator* _this)
 	{
 		if (!IteratorBaseIsValid((std._Iterator_base_aux*)_this))
 		{
@@ -2509,9 +2509,9 @@ internal partial class Module1
 		memcpy(_this, _other, 32u);
 	}
 
-	internal unsafe static uint GetStepVectorCapacity(std.StepVector* _this)
+	internal unsafe static uint GetStepVectorMaxSize(std.StepVector* _this)
 	{
-		uint result = GetNodeMaxCount((LengthSlot*)((byte*)_this + 8));
+		uint result = GetMaxSteps((LengthSlot*)((byte*)_this + 8));
 		return result;
 	}
 
@@ -2521,7 +2521,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetMaxSteps(IndexSlot* _this)
+	internal unsafe static uint GetMaxEntries(IndexSlot* _this)
 	{
 		uint num = 76695844u;
 		uint result;
@@ -2590,7 +2590,7 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal unsafe static uint GetNodeMaxCount(LengthSlot* _this)
+	internal unsafe static uint GetMaxSteps(LengthSlot* _this)
 	{
 		uint num = 107374182u;
 		uint result;
@@ -2776,7 +2776,7 @@ internal partial class Module1
 				DeallocateStepRange(_this, pItem, (FiniteStateMachine.StateMachine.Step*)*(int*)((byte*)_this + 16));
 				*(int*)((byte*)_this + 16) = *(int*)((byte*)_this + 12) + (int)GetStepCount(_Right) * 40;
 			}
-			else if (GetStepCount(_Right) <= GetVectorSize(_this))
+			else if (GetStepCount(_Right) <= GetStepVectorCapacity(_this))
 			{
 				// The source fits the reserved space but not the live span. The first
 				// GetStepCount(this) source steps are assigned over live slots, and the remaining
@@ -3090,13 +3090,13 @@ internal partial class Module1
 		SwapStringValues(_Left, _Right);
 	}
 
-	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepFromCqIter(std.StepVectorIterator* _It)
+	internal unsafe static FiniteStateMachine.StateMachine.Step* GetUncheckedStep(std.StepVectorIterator* _It)
 	{
 		FiniteStateMachine.StateMachine.Step* result = GetDifferentCheckedStep(_It, default(std._Different_checked_iterator_base_type_tag));
 		return result;
 	}
 
-	internal unsafe static std._Nonscalar_ptr_iterator_tag GetNonscalarTagCq(std.StepVectorIterator* _Iter, FiniteStateMachine.StateMachine.Step** _Dest)
+	internal unsafe static std._Nonscalar_ptr_iterator_tag GetNonscalarStepIterTag(std.StepVectorIterator* _Iter, FiniteStateMachine.StateMachine.Step** _Dest)
 	{
 		std._Nonscalar_ptr_iterator_tag result = default(std._Nonscalar_ptr_iterator_tag);
 		return result;
@@ -3109,11 +3109,11 @@ internal partial class Module1
 
 	internal unsafe static FiniteStateMachine.StateMachine.Step* GetDifferentCheckedStep(std.StepVectorIterator* _It, std._Different_checked_iterator_base_type_tag tag)
 	{
-		FiniteStateMachine.StateMachine.Step* result = GetStepFromCqRaw(_It);
+		FiniteStateMachine.StateMachine.Step* result = GetStepIterRaw(_It);
 		return result;
 	}
 
-	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepFromCqRaw(std.StepVectorIterator* _this)
+	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepIterRaw(std.StepVectorIterator* _this)
 	{
 		FiniteStateMachine.StateMachine.Step* result = (FiniteStateMachine.StateMachine.Step*)*(int*)((byte*)_this + 4);
 		return result;
