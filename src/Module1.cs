@@ -502,9 +502,9 @@ internal partial class Module1
 		{
 			// The decrement is taken before the callbacks run, so the last-module decision does
 			// not depend on what the callbacks do.
-			bool num = Interlocked.Decrement(ref activeModuleCount) == 0;
+			bool lastModule = Interlocked.Decrement(ref activeModuleCount) == 0;
 			_app_exit_callback();
-			if (num)
+			if (lastModule)
 			{
 				FinalizeProcess();
 			}
@@ -521,9 +521,9 @@ internal partial class Module1
 	{
 		try
 		{
-			bool num = Interlocked.Decrement(ref activeModuleCount) == 0;
+			bool lastModule = Interlocked.Decrement(ref activeModuleCount) == 0;
 			RunAppExitCallback();
-			if (num)
+			if (lastModule)
 			{
 				FinalizeProcess();
 			}
@@ -540,13 +540,13 @@ internal partial class Module1
 
 	/// <summary>
 	/// The increment sits in an empty-try finally so that it cannot be cut off by a thread abort.
-	/// flag then shows exactly whether the count was taken and must be undone on failure.
+	/// countTaken then shows exactly whether the count was taken and must be undone on failure.
 	/// </summary>
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal unsafe static void TryLoadModule(CrtSupport.LanguageSupport* _this)
 	{
-		bool flag = false;
+		bool countTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -560,7 +560,7 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref activeModuleCount);
-				flag = true;
+				countTaken = true;
 			}
 			InitializeModule(_this);
 		}
@@ -568,7 +568,7 @@ internal partial class Module1
 		{
 			// The count is undone only when it was actually taken; otherwise activeModuleCount
 			// would drift downward.
-			if (flag)
+			if (countTaken)
 			{
 				CompleteExitOnError(_this, ex);
 			}
@@ -576,7 +576,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (countTaken)
 			{
 				CompleteExitOnError(_this, null);
 			}
@@ -835,8 +835,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void _Fac_tidy_m()
 	{
-		std._Fac_node* ptr = null;
-		bool flag = false;
+		std._Fac_node* node = null;
+		bool locked = false;
 		int state = 0;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
@@ -848,18 +848,18 @@ internal partial class Module1
 			finally
 			{
 				afw(state);
-				flag = true;
+				locked = true;
 			}
 			while (facetList != null)
 			{
-				ptr = facetList;
+				node = facetList;
 				facetList = (std._Fac_node*)*(int*)facetList;
-				DestroyFacNode(ptr, 1u);
+				DestroyFacNode(node, 1u);
 			}
 		}
 		finally
 		{
-			if (flag)
+			if (locked)
 			{
 				afx(state);
 			}
@@ -892,7 +892,7 @@ internal partial class Module1
 			_AtModuleExit_m(&_Fac_tidy_m);
 		}
 		std._Fac_node* ptr = (std._Fac_node*)@new(8u);
-		bool flag = false;
+		bool built = false;
 		std._Fac_node* node;
 		try
 		{
@@ -906,13 +906,13 @@ internal partial class Module1
 			{
 				node = null;
 			}
-			flag = true;
+			built = true;
 		}
 		finally
 		{
 			// If building the node throws, the raw allocation is freed here and facetList keeps
 			// its old head.
-			if (!flag)
+			if (!built)
 			{
 				delete(ptr);
 			}
@@ -1000,33 +1000,13 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IteratorBaseEquals(std._Iterator_base_aux* _this, std._Iterator_base_aux* _Other)
 	{
-		int num;
-		if (*(int*)_this == *(int*)_Other)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)_this == *(int*)_Other;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IteratorBaseIsValid(std._Iterator_base_aux* _this)
 	{
-		int num;
-		if (*(int*)_this != 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)_this != 0;
 	}
 
 	/// <summary>
@@ -1037,17 +1017,17 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool MatchesConfigPrefix(FiniteStateMachine.ConfigFile* _this, StepTag* _str, uint _index)
 	{
-		uint num = 0u;
+		uint offset = 0u;
 		while (true)
 		{
-			uint num2;
+			uint position;
 			bool result;
-			if (num < agi((StepTag*)((byte*)_this + 36)))
+			if (offset < agi((StepTag*)((byte*)_this + 36)))
 			{
-				num2 = _index + num;
-				if (*ahm(_str, num2) == *agh((StepTag*)((byte*)_this + 36), num))
+				position = _index + offset;
+				if (*ahm(_str, position) == *agh((StepTag*)((byte*)_this + 36), offset))
 				{
-					num++;
+					offset++;
 					continue;
 				}
 				result = false;
@@ -1213,17 +1193,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsEndStatusCurrent(FiniteStateMachine.StateMachine* _this)
 	{
-		int num;
-		if (*(int*)((byte*)_this + 32) == *(int*)((byte*)_this + 14372))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)((byte*)_this + 32) == *(int*)((byte*)_this + 14372);
 	}
 
 	internal unsafe static int GetMaxStatusCount(FiniteStateMachine.StateMachine* _this)
@@ -1249,18 +1219,18 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool BitsetIntersects(FiniteStateMachine.Bitset* _this, FiniteStateMachine.Bitset* _other)
 	{
-		int num = 0;
+		int word = 0;
 		bool result;
 		while (true)
 		{
-			if (num < 8)
+			if (word < 8)
 			{
-				if ((*(int*)((byte*)_this + num * 4) & *(int*)((byte*)_other + num * 4)) != 0)
+				if ((*(int*)((byte*)_this + word * 4) & *(int*)((byte*)_other + word * 4)) != 0)
 				{
 					result = true;
 					break;
 				}
-				num++;
+				word++;
 				continue;
 			}
 			result = false;
@@ -1335,17 +1305,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ConstIteratorNotEquals(std.KeyTree.const_iterator* _this, std.KeyTree.const_iterator* _Right)
 	{
-		int num;
-		if (!ConstIteratorEquals(_this, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return !ConstIteratorEquals(_this, _Right);
 	}
 
 	internal unsafe static void SetCommandData(FiniteStateMachine.StateMachine.CommandParams* _this, StepTag* _data)
@@ -1424,9 +1384,9 @@ internal partial class Module1
 
 	internal unsafe static void ResetAllSteps(FiniteStateMachine.StateMachine* _this)
 	{
-		for (int num = 0; num < 256; num++)
+		for (int index = 0; index < 256; index++)
 		{
-			ResetStepAt(_this, num);
+			ResetStepAt(_this, index);
 		}
 	}
 
@@ -1579,8 +1539,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsKeyLess(std.KeyLess* _this, StepTag* _Left, StepTag* _Right)
 	{
-		bool num = agy(_Left, _Right);
-		return num;
+		return agy(_Left, _Right);
 	}
 
 	internal unsafe static HandleSlot* InitHandleSlot(HandleSlot* _this)
@@ -1620,17 +1579,7 @@ internal partial class Module1
 		{
 			_invalid_parameter_noinfo();
 		}
-		int num;
-		if (*(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4);
 	}
 
 	internal unsafe static std.TreeNodeHolder._Node* GetIteratorNodeRaw(std.KeyTree.const_iterator* _this)
@@ -1733,17 +1682,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqualsIter(std.StringVectorIterator* _this, std.StringVectorIterator* _Right)
 	{
-		int num;
-		if (!VectorIterEquals(_this, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return !VectorIterEquals(_this, _Right);
 	}
 
 	internal unsafe static void DestroyVectorAux(std.ContainerBase* _this)
@@ -1758,17 +1697,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool BitsetEquals(FiniteStateMachine.Bitset* _this, FiniteStateMachine.Bitset* _other)
 	{
-		int num;
-		if (memcmp(_this, _other, 32u) == 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return memcmp(_this, _other, 32u) == 0;
 	}
 
 	/// <summary>
@@ -1777,17 +1706,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static uint GetStepVectorCapacity(std.StepVector* _this)
 	{
-		int num;
 		if (*(int*)((byte*)_this + 12) == 0)
 		{
-			num = 0;
+			return 0u;
 		}
-		else
-		{
-			num = (*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 40;
-		}
-		uint result = (uint)num;
-		return result;
+		return (uint)((*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 40);
 	}
 
 	internal unsafe static std.StepIterator* BeginSteps(std.StepVector* _this, std.StepIterator* result)
@@ -2036,17 +1959,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static uint GetStringVectorCapacity(std.StringVector* _this)
 	{
-		int num;
 		if (*(int*)((byte*)_this + 12) == 0)
 		{
-			num = 0;
+			return 0u;
 		}
-		else
-		{
-			num = (*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 28;
-		}
-		uint result = (uint)num;
-		return result;
+		return (uint)((*(int*)((byte*)_this + 20) - *(int*)((byte*)_this + 12)) / 28);
 	}
 
 	internal unsafe static std.StringIterator* BeginStrings(std.StringVector* _this, std.StringIterator* result)
@@ -2115,17 +2032,7 @@ internal partial class Module1
 		{
 			_invalid_parameter_noinfo();
 		}
-		int num;
-		if (*(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4);
 	}
 
 	internal unsafe static FiniteStateMachine.StateMachine.Step* GetStepFromIter(std.StepIterator* _this)
@@ -2144,17 +2051,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool StepIterNotEquals(std.StepVectorIterator* _this, std.StepVectorIterator* _Right)
 	{
-		int num;
-		if (!StepIterEquals(_this, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return !StepIterEquals(_this, _Right);
 	}
 
 	internal unsafe static std.ConstTreeIterBase* InitConstIter(std.ConstTreeIterBase* _this)
@@ -2340,17 +2237,7 @@ internal partial class Module1
 
 	internal unsafe static uint GetMaxStrings(HandleSlot* _this)
 	{
-		uint num = 153391689u;
-		uint result;
-		if (0u < num)
-		{
-			result = num;
-		}
-		else
-		{
-			result = 1u;
-		}
-		return result;
+		return uint.MaxValue / 28u;
 	}
 
 	internal unsafe static std.KeyTree.iterator* IncrementIterOf(std.KeyTree.iterator* _this)
@@ -2477,17 +2364,7 @@ internal partial class Module1
 		{
 			_invalid_parameter_noinfo();
 		}
-		int num;
-		if (*(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = num != 0;
-		return result;
+		return *(int*)((byte*)_this + 4) == *(int*)((byte*)_Right + 4);
 	}
 
 	internal unsafe static std.StringIterator* InitVectorIterAt(std.StringIterator* _this, StepTag* _Ptr, std._Container_base_aux* _Pvector)
@@ -2523,17 +2400,7 @@ internal partial class Module1
 
 	internal unsafe static uint GetMaxEntries(IndexSlot* _this)
 	{
-		uint num = 76695844u;
-		uint result;
-		if (0u < num)
-		{
-			result = num;
-		}
-		else
-		{
-			result = 1u;
-		}
-		return result;
+		return uint.MaxValue / 56u;
 	}
 
 	internal unsafe static std.TreeNodeHolder._Node* AllocateNodes(std.NodeAllocator* _this, uint _Count)
@@ -2592,17 +2459,7 @@ internal partial class Module1
 
 	internal unsafe static uint GetMaxSteps(LengthSlot* _this)
 	{
-		uint num = 107374182u;
-		uint result;
-		if (0u < num)
-		{
-			result = num;
-		}
-		else
-		{
-			result = 1u;
-		}
-		return result;
+		return uint.MaxValue / 40u;
 	}
 
 	/// <summary>
