@@ -51,11 +51,11 @@ internal partial class Module1
 	internal unsafe static FiniteStateMachine.StateMachine* InitStateMachine(FiniteStateMachine.StateMachine* _this)
 	{
 		ResetConfig(_this);
-		for (int num = 0; num < 256; num++)
+		for (int index = 0; index < 256; index++)
 		{
-			*(int*)((byte*)_this + 36 + num * 56) = 0;
-			InitStepList((std.StepVector*)((byte*)_this + 36 + num * 56 + 4));
-			InitEmptyTag((StepTag*)((byte*)_this + 36 + num * 56 + 28));
+			*(int*)((byte*)_this + 36 + index * 56) = 0;
+			InitStepList((std.StepVector*)((byte*)_this + 36 + index * 56 + 4));
+			InitEmptyTag((StepTag*)((byte*)_this + 36 + index * 56 + 28));
 		}
 		*(int*)((byte*)_this + 14380) = 0;
 		*(int*)((byte*)_this + 14384) = 0;
@@ -64,10 +64,10 @@ internal partial class Module1
 
 	internal unsafe static void DestroyStateMachine(FiniteStateMachine.StateMachine* _this)
 	{
-		for (int num = 0; num < 256; num++)
+		for (int index = 0; index < 256; index++)
 		{
-			DestroyStepList((std.StepVector*)((byte*)_this + 36 + num * 56 + 4));
-			DestroyStringPtr((StepTag*)((byte*)_this + 36 + num * 56 + 28));
+			DestroyStepList((std.StepVector*)((byte*)_this + 36 + index * 56 + 4));
+			DestroyStringPtr((StepTag*)((byte*)_this + 36 + index * 56 + 28));
 		}
 		DestroyBitset((FiniteStateMachine.Bitset*)_this);
 	}
@@ -189,9 +189,9 @@ internal partial class Module1
 		}
 		SetBitsetBit((FiniteStateMachine.Bitset*)_this, _index);
 		std.StepVector* steps = (std.StepVector*)((byte*)_this + 36 + source * 56 + 4);
-		for (uint num = 0u; num < GetStepCount(steps); num++)
+		for (uint position = 0u; position < GetStepCount(steps); position++)
 		{
-			FiniteStateMachine.StateMachine.Step* step = GetStepAt(steps, num);
+			FiniteStateMachine.StateMachine.Step* step = GetStepAt(steps, position);
 			if ((*((byte*)step + 36) != 0) ? BitsetEquals((FiniteStateMachine.Bitset*)step, (FiniteStateMachine.Bitset*)_this) : BitsetIntersects((FiniteStateMachine.Bitset*)step, (FiniteStateMachine.Bitset*)_this))
 			{
 				int target = *(int*)((byte*)step + 32);
@@ -267,11 +267,11 @@ internal partial class Module1
 	internal unsafe static void ReadConfigLine(FiniteStateMachine.ConfigFile* _this, StepTag* _line)
 	{
 		uint end = agi(_line);
-		for (uint num = 0u; num + agi((StepTag*)((byte*)_this + 36)) <= end; num++)
+		for (uint position = 0u; position + agi((StepTag*)((byte*)_this + 36)) <= end; position++)
 		{
-			if (MatchesConfigPrefix(_this, _line, num))
+			if (MatchesConfigPrefix(_this, _line, position))
 			{
-				end = num;
+				end = position;
 				break;
 			}
 		}
@@ -327,9 +327,9 @@ internal partial class Module1
 			return -1;
 		}
 		int index = 0;
-		for (uint num = 0u; num < agi(_value); num++)
+		for (uint position = 0u; position < agi(_value); position++)
 		{
-			int digit = *agh(_value, num) - '0';
+			int digit = *agh(_value, position) - '0';
 			if (digit < 0 || digit > 9)
 			{
 				return -1;

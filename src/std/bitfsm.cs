@@ -41,10 +41,9 @@ namespace FiniteStateMachine {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void raise_Stepped(object sender, BitStateMachine.StepEventArgs e) {
-			BitStateMachine.StepHandler backing_store = null;
 			// The delegate is read once into a local, so a handler removed on another thread
 			// between the null check and the call cannot cause a null invocation.
-			backing_store = this.OnStepped;
+			BitStateMachine.StepHandler backing_store = this.OnStepped;
 			if (backing_store != null) {
 				backing_store(sender, e);
 			}
@@ -100,8 +99,8 @@ namespace FiniteStateMachine {
 		}
 
 		/// <summary>
-		/// Order matters: the collections are emptied and dropped first, then the native machine's
-		/// command table is freed before the pointer is cleared, and the streamer and handler are
+		/// Order matters: the collections are emptied and dropped first, then the native machine
+		/// is freed before the pointer is cleared, and the streamer and handler are
 		/// deleted last. Fields are nulled after each release, so a second call skips the
 		/// collections and hands only null pointers to the native frees, which ignore them.
 		/// </summary>
@@ -113,14 +112,11 @@ namespace FiniteStateMachine {
 			this.commandColl = null;
 			this.commandBank = null;
 			NativeFsm* fsm = this.nativeFsm;
-			void* freed;
 			if (fsm != null) {
 				// Freeing is skipped when the native pointer is already null, so a machine that
 				// was never created or was already released passes no null pointer to the native
 				// free.
-				freed = Module1.DestroyStateMachineWithFree(fsm, 1u);
-			} else {
-				freed = null;
+				Module1.DestroyStateMachineWithFree(fsm, 1u);
 			}
 			this.nativeFsm = null;
 			Module1.@delete(this.streamer);
@@ -293,11 +289,10 @@ namespace FiniteStateMachine {
 		protected BitStateMachine.ManagedStepHandlerDelegate managedStepHandlerDelegate;
 
 		public unsafe void onStep(std.StepTag* _srcTag, std.StepTag* _tgtTag) {
-			BitStateMachine.StepEventArgs args = null;
 			// Tag strings are built only when a handler is attached, so a step with no subscribers
 			// does no native text reads or managed allocations.
 			if (this.OnStepped != null) {
-				args = new BitStateMachine.StepEventArgs();
+				BitStateMachine.StepEventArgs args = new BitStateMachine.StepEventArgs();
 				// The tag text is copied into a managed string here, so handlers may keep
 				// sourceTag and targetTag after the native tags change or are freed.
 				args.sourceTag = new string((sbyte*)Module1.afu(_srcTag));

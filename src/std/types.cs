@@ -12,8 +12,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.VisualC;
 
-// The native structs that Module1 works on through raw offsets. Sizes follow shared/design.md
-// section 1; a struct whose size the code does not give has none.
+// The native structs that Module1 works on through raw offsets. Sizes follow the offsets that the
+// code uses; a struct whose size the code does not give has none.
 namespace FiniteStateMachine {
 	[StructLayout(LayoutKind.Sequential, Size = 14388), NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64), UnsafeValueType]
 	public struct StateMachine {
