@@ -121,8 +121,8 @@ internal partial class Module1
 	/// <summary>
 	/// Gives _Key the value _Val: a key already in the tree has its value replaced; otherwise a red
 	/// node is linked below the last node of the search, the head's extremes are kept up to date,
-	/// and the red-black rules are restored with the two rotations (EraseNode turns left,
-	/// EraseRightNode right). Colour 0 is red, 1 black.
+	/// and the red-black rules are restored with the two rotations, RotateLeft
+	/// and RotateRight. Colour 0 is red, 1 black.
 	/// </summary>
 	internal unsafe static void InsertTreeEntry(std.KeyTree* _this, StepTag* _Key, StepTag* _Val)
 	{
@@ -189,22 +189,22 @@ internal partial class Module1
 			if (parentIsLeft && node == *GetRightPtr(parent))
 			{
 				node = parent;
-				EraseNode(_this, node);
+				RotateLeft(_this, node);
 			}
 			else if (!parentIsLeft && node == *GetLeftPtr(parent))
 			{
 				node = parent;
-				EraseRightNode(_this, node);
+				RotateRight(_this, node);
 			}
 			*GetNodeColor(*GetParentPtr(node)) = 1;
 			*GetNodeColor(grandparent) = 0;
 			if (parentIsLeft)
 			{
-				EraseRightNode(_this, grandparent);
+				RotateRight(_this, grandparent);
 			}
 			else
 			{
-				EraseNode(_this, grandparent);
+				RotateLeft(_this, grandparent);
 			}
 		}
 		*GetNodeColor(*GetRootPtr(_this)) = 1;

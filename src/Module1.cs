@@ -1909,7 +1909,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.KeyTree.const_iterator* IncrementConstIter(std.KeyTree.const_iterator* _this)
+	internal unsafe static std.KeyTree.const_iterator* PreDecrementConst(std.KeyTree.const_iterator* _this)
 	{
 		DecrementConstIter(_this);
 		std.KeyTree.const_iterator* result = _this;
@@ -1934,7 +1934,7 @@ internal partial class Module1
 		}
 		else if (*IsNodeNil(*GetRightPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4))) == 0)
 		{
-			*(int*)((byte*)_this + 4) = (int)MaxNode(*GetRightPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4)));
+			*(int*)((byte*)_this + 4) = (int)MinNode(*GetRightPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4)));
 		}
 		else
 		{
@@ -2161,7 +2161,7 @@ internal partial class Module1
 	/// and the parent link or the root is repointed. The nil check stops the shared head node from
 	/// getting a new parent.
 	/// </summary>
-	internal unsafe static void EraseNode(std.KeyTree* _this, std.TreeNodeHolder._Node* _Wherenode)
+	internal unsafe static void RotateLeft(std.KeyTree* _this, std.TreeNodeHolder._Node* _Wherenode)
 	{
 		std.TreeNodeHolder._Node* ptr = *GetRightPtr(_Wherenode);
 		*GetRightPtr(_Wherenode) = *GetLeftPtr(ptr);
@@ -2186,7 +2186,7 @@ internal partial class Module1
 		*GetParentPtr(_Wherenode) = ptr;
 	}
 
-	internal unsafe static std.TreeNodeHolder._Node* MinNode(std.TreeNodeHolder._Node* _Pnode)
+	internal unsafe static std.TreeNodeHolder._Node* MaxNode(std.TreeNodeHolder._Node* _Pnode)
 	{
 		while (*IsNodeNil(*GetRightPtr(_Pnode)) == 0)
 		{
@@ -2196,7 +2196,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.TreeNodeHolder._Node* MaxNode(std.TreeNodeHolder._Node* _Pnode)
+	internal unsafe static std.TreeNodeHolder._Node* MinNode(std.TreeNodeHolder._Node* _Pnode)
 	{
 		while (*IsNodeNil(*GetLeftPtr(_Pnode)) == 0)
 		{
@@ -2210,7 +2210,7 @@ internal partial class Module1
 	/// Mirror rotation using the left child. The same rule holds: the shared head node's parent
 	/// link is never rewritten.
 	/// </summary>
-	internal unsafe static void EraseRightNode(std.KeyTree* _this, std.TreeNodeHolder._Node* _Wherenode)
+	internal unsafe static void RotateRight(std.KeyTree* _this, std.TreeNodeHolder._Node* _Wherenode)
 	{
 		std.TreeNodeHolder._Node* ptr = *GetLeftPtr(_Wherenode);
 		*GetLeftPtr(_Wherenode) = *GetRightPtr(ptr);
@@ -2240,9 +2240,9 @@ internal partial class Module1
 		return uint.MaxValue / 28u;
 	}
 
-	internal unsafe static std.KeyTree.iterator* IncrementIterOf(std.KeyTree.iterator* _this)
+	internal unsafe static std.KeyTree.iterator* DecrementIterator(std.KeyTree.iterator* _this)
 	{
-		IncrementConstIter((std.KeyTree.const_iterator*)_this);
+		PreDecrementConst((std.KeyTree.const_iterator*)_this);
 		std.KeyTree.iterator* result = _this;
 		return result;
 	}
@@ -2268,7 +2268,7 @@ internal partial class Module1
 		}
 		else if (*IsNodeNil(*GetLeftPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4))) == 0)
 		{
-			*(int*)((byte*)_this + 4) = (int)MinNode(*GetLeftPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4)));
+			*(int*)((byte*)_this + 4) = (int)MaxNode(*GetLeftPtr((std.TreeNodeHolder._Node*)*(int*)((byte*)_this + 4)));
 		}
 		else
 		{
