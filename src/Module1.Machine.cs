@@ -200,7 +200,7 @@ internal partial class Module1
 				FiniteStateMachine.StateMachine.StepHandler* handler = (FiniteStateMachine.StateMachine.StepHandler*)*(int*)((byte*)_this + 14380);
 				if (handler != null)
 				{
-					OnStepIntRange(handler, source, target);
+					OnStepIndexes(handler, source, target);
 					CallStepHandlerPtr((FiniteStateMachine.MyStepHandler*)handler, GetStatusTag(_this, source), GetStatusTag(_this, target));
 				}
 				return true;

@@ -1239,11 +1239,11 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void OnStepIntRange(FiniteStateMachine.StateMachine.StepHandler* _this, int _src, int _tgt)
+	internal unsafe static void OnStepIndexes(FiniteStateMachine.StateMachine.StepHandler* _this, int _src, int _tgt)
 	{
 	}
 
-	internal unsafe static void OnStepStringRange(FiniteStateMachine.StateMachine.StepHandler* _this, StepTag* _src, StepTag* _tgt)
+	internal unsafe static void OnStepTags(FiniteStateMachine.StateMachine.StepHandler* _this, StepTag* _src, StepTag* _tgt)
 	{
 	}
 
