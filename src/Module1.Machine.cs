@@ -50,7 +50,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static FiniteStateMachine.StateMachine* InitStateMachine(FiniteStateMachine.StateMachine* _this)
 	{
-		ResetConfig(_this);
+		ResetStateMachine(_this);
 		for (int index = 0; index < 256; index++)
 		{
 			*(int*)((byte*)_this + 36 + index * 56) = 0;

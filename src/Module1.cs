@@ -1114,7 +1114,7 @@ internal partial class Module1
 	/// (+14372) to -1. With both at -1, IsEndStatusCurrent returns true before anything has been
 	/// selected.
 	/// </summary>
-	internal unsafe static void ResetConfig(FiniteStateMachine.StateMachine* _this)
+	internal unsafe static void ResetStateMachine(FiniteStateMachine.StateMachine* _this)
 	{
 		ZeroBitset((FiniteStateMachine.Bitset*)_this);
 		*(int*)((byte*)_this + 32) = -1;
@@ -1125,9 +1125,9 @@ internal partial class Module1
 	/// The indexes are reset first and then every one of the 256 step lists, so that a half-built
 	/// configuration is not left behind.
 	/// </summary>
-	internal unsafe static void InitConfig(FiniteStateMachine.StateMachine* _this)
+	internal unsafe static void ClearStateMachine(FiniteStateMachine.StateMachine* _this)
 	{
-		ResetConfig(_this);
+		ResetStateMachine(_this);
 		ResetAllSteps(_this);
 	}
 

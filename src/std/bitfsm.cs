@@ -128,11 +128,11 @@ namespace FiniteStateMachine {
 		public unsafe void clear() {
 			// clear re-initialises the native configuration; reset below resets it. Both act on
 			// nativeFsm directly and do not touch the managed tag dictionaries.
-			Module1.InitConfig(this.nativeFsm);
+			Module1.ClearStateMachine(this.nativeFsm);
 		}
 
 		public unsafe void reset() {
-			Module1.ResetConfig(this.nativeFsm);
+			Module1.ResetStateMachine(this.nativeFsm);
 		}
 
 		/// <summary>
